@@ -17,7 +17,7 @@ namespace ConsoleApp2
                 Console.WriteLine("Enter the MySQL Connection String: ");
                 Console.WriteLine();
 
-                string connnectionString = Console.ReadLine();
+                string connectionString = Console.ReadLine();
 
                 Console.WriteLine();
                 Console.WriteLine();
@@ -26,7 +26,7 @@ namespace ConsoleApp2
                 // A fixed file name means each run overwrites the previous dump.
                 string backupFilePath = Path.Combine(Environment.CurrentDirectory, "backup.sql");
 
-                using (MySqlConnection mySqlConnectionConnection = new MySqlConnection(connnectionString))
+                using (MySqlConnection mySqlConnection = new MySqlConnection(connectionString))
                 {
                     using (MySqlCommand mySqlCommand = new MySqlCommand())
                     {
@@ -34,12 +34,12 @@ namespace ConsoleApp2
                         {
                             // The command gets its connection only after opening, before the
                             // export runs through it.
-                            mySqlConnectionConnection.Open();
-                            mySqlCommand.Connection = mySqlConnectionConnection;
+                            mySqlConnection.Open();
+                            mySqlCommand.Connection = mySqlConnection;
 
                             backup.ExportToFile(backupFilePath);
 
-                            mySqlConnectionConnection.Close();
+                            mySqlConnection.Close();
                         }
                     }
                 }
